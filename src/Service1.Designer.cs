@@ -49,7 +49,7 @@ namespace Cimera_Loader_Service
 
                 mzFileDownloadServerHost = new global::System.ServiceModel.ServiceHost(typeof(ZalvaRen.CimeraLoader.Server.FileDownloadServer));
 
-                var lAddress1 = new Uri("net.tcp://localhost:" + global::System.Configuration.ConfigurationManager.AppSettings["TCPPort"] + "/CimeraLoaderServerStream");
+                var lAddress1 = new Uri("net.tcp://localhost:" + (global::System.Configuration.ConfigurationManager.AppSettings["TCPStreamPort"] ?? global::System.Configuration.ConfigurationManager.AppSettings["TCPPort"]) + "/CimeraLoaderServerStream");
                 var lBinding1 = new global::System.ServiceModel.NetTcpBinding
                 {
                     Security = { Mode = global::System.ServiceModel.SecurityMode.None },
