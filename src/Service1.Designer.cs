@@ -71,8 +71,7 @@ namespace Cimera_Loader_Service
             catch (global::System.Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var lErr = ex;
-                rErr = ZalvaRen.CimeraLoader.Server.CimeraLoaderServerError.CLS001(lErr);
+                rErr = ZalvaRen.CimeraLoader.Server.CimeraLoaderServerError.CLS001(ex);
                 LogMessage(ref rErr);
                 global::System.Diagnostics.Process.GetCurrentProcess().Kill();
                 ProjectData.ClearProjectError();
@@ -97,8 +96,7 @@ namespace Cimera_Loader_Service
             catch (global::System.Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                var lErr = ex;
-                var rErr = ZalvaRen.CimeraLoader.Server.CimeraLoaderServerError.CLS001(lErr);
+                var rErr = ZalvaRen.CimeraLoader.Server.CimeraLoaderServerError.CLS001(ex);
                 LogMessage(ref rErr);
                 global::System.Diagnostics.Process.GetCurrentProcess().Kill();
                 ProjectData.ClearProjectError();
