@@ -38,9 +38,9 @@ namespace Cimera_Loader_Service
                 var lBinding = new global::System.ServiceModel.NetTcpBinding
                 {
                     Security = { Mode = global::System.ServiceModel.SecurityMode.None },
-                    MaxReceivedMessageSize = 2147483647,
-                    MaxBufferSize = (int)2147483647,
-                    MaxBufferPoolSize = 2147483647
+                    MaxReceivedMessageSize = int.MaxValue,
+                    MaxBufferSize = int.MaxValue,
+                    MaxBufferPoolSize = int.MaxValue
                 };
                 var lContract = typeof(ZalvaRen.CimeraLoader.Server.ILoaderServer);
 
@@ -56,7 +56,7 @@ namespace Cimera_Loader_Service
                     ReceiveTimeout = global::System.TimeSpan.FromMinutes(5),
                     SendTimeout = global::System.TimeSpan.FromMinutes(5),
                     TransferMode = global::System.ServiceModel.TransferMode.StreamedResponse,
-                    MaxReceivedMessageSize = 2147483647
+                    MaxReceivedMessageSize = int.MaxValue
                 };
                 var lContract1 = typeof(ZalvaRen.CimeraLoader.Server.IDownloadFiles);
 

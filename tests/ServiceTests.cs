@@ -83,7 +83,7 @@ namespace Cimera_Loader_Service.Tests
 
         private static T Client<T>(int rzPort, string rzPath, global::System.ServiceModel.TransferMode rzMode)
         {
-            var lBinding = new global::System.ServiceModel.NetTcpBinding { Security = { Mode = global::System.ServiceModel.SecurityMode.None }, TransferMode = rzMode, MaxReceivedMessageSize = 2147483647, ReaderQuotas = { MaxStringContentLength = 2147483647 } };
+            var lBinding = new global::System.ServiceModel.NetTcpBinding { Security = { Mode = global::System.ServiceModel.SecurityMode.None }, TransferMode = rzMode, MaxReceivedMessageSize = int.MaxValue, ReaderQuotas = { MaxStringContentLength = int.MaxValue } };
             return new global::System.ServiceModel.ChannelFactory<T>(lBinding, "net.tcp://localhost:" + rzPort + rzPath).CreateChannel();
         }
 
