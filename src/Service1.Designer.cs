@@ -49,8 +49,8 @@ namespace Cimera_Loader_Service
 
                 mzFileDownloadServerHost = new global::System.ServiceModel.ServiceHost(typeof(ZalvaRen.CimeraLoader.Server.FileDownloadServer));
 
-                var lAddress1 = new Uri("net.tcp://localhost:" + (global::System.Configuration.ConfigurationManager.AppSettings["TCPStreamPort"] ?? global::System.Configuration.ConfigurationManager.AppSettings["TCPPort"]) + "/CimeraLoaderServerStream");
-                var lBinding1 = new global::System.ServiceModel.NetTcpBinding
+                var lStreamAddress = new Uri("net.tcp://localhost:" + (global::System.Configuration.ConfigurationManager.AppSettings["TCPStreamPort"] ?? global::System.Configuration.ConfigurationManager.AppSettings["TCPPort"]) + "/CimeraLoaderServerStream");
+                var lStreamBinding = new global::System.ServiceModel.NetTcpBinding
                 {
                     Security = { Mode = global::System.ServiceModel.SecurityMode.None },
                     ReceiveTimeout = global::System.TimeSpan.FromMinutes(5),
@@ -58,9 +58,9 @@ namespace Cimera_Loader_Service
                     TransferMode = global::System.ServiceModel.TransferMode.StreamedResponse,
                     MaxReceivedMessageSize = int.MaxValue
                 };
-                var lContract1 = typeof(ZalvaRen.CimeraLoader.Server.IDownloadFiles);
+                var lStreamContract = typeof(ZalvaRen.CimeraLoader.Server.IDownloadFiles);
 
-                mzFileDownloadServerHost.AddServiceEndpoint(lContract1, lBinding1, lAddress1);
+                mzFileDownloadServerHost.AddServiceEndpoint(lStreamContract, lStreamBinding, lStreamAddress);
                 mzFileDownloadServerHost.Open();
 
                 rErr = ZalvaRen.CimeraLoader.Server.CimeraLoaderServerError.CLS003(
