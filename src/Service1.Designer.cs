@@ -118,13 +118,13 @@ namespace Cimera_Loader_Service
             global::System.Diagnostics.EventLogEntryType lEventType;
             switch (rzError.RC)
             {
-                case var @case when @case < 4:
+                case var lRC when lRC < 4:
                     {
                         lEventType = global::System.Diagnostics.EventLogEntryType.Information;
                         break;
                     }
 
-                case var case1 when case1 >= 8:
+                case var lRC when lRC >= 8:
                     {
                         lEventType = global::System.Diagnostics.EventLogEntryType.Error;
                         break;
